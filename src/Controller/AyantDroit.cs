@@ -176,9 +176,9 @@ namespace WelroTro.Controller
                         mois = "01";
                     }
 
-                    // Produces an Access date literal in US order, for example "25/12/1990"
-                    // becomes "#12/25/1990#".
-                    return "#" + mois + "/" + jour + "/" + annee + "#";
+                    // Produces the date as a query parameter value, for example "25/12/1990"
+                    // becomes "1990-12-25".
+                    return annee + "-" + mois + "-" + jour;
                 
                 default: break;
             }

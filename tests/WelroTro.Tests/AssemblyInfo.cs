@@ -1,0 +1,4 @@
+using Xunit;
+
+// The tests share the program's settings, c:\xmodem files and the service's port.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]

@@ -1,0 +1,69 @@
+using System.Linq;
+using System.Xml.Linq;
+using WelroTro.Controller;
+using Xunit;
+
+namespace WelroTro.Tests
+{
+    /// <summary>
+    /// The local rows each table class turns into SOAP records to send.
+    /// </summary>
+    public class UpTests
+    {
+        public UpTests()
+        {
+            Manager.globalChoice = PrioritaryChoice.CHOICE_NONE;
+        }
+
+        private static XElement[] Send(Table table, string db, bool synchroComplete)
+        {
+            WelroTro.Properties.Settings.Default.SynchroComplete = synchroComplete;
+            return table.DoSynchro(new XElement("Synchronisation"), db).Elements().ToArray();
+        }
+
+        [Fact]
+        public void FirstSynchronisationSendsEveryRowThenOnlyTheFlaggedOnesAndClearsTheirFlag()
+        {
+            string db = Db.Create(@"
+INSERT INTO [Chauffeurs] (SyncUuid, Matricule, NomChauffeur, FLAG) VALUES ('cha-1', 'M1', 'Paul', NULL);
+INSERT INTO [Chauffeurs] (SyncUuid, Matricule, NomChauffeur, FLAG) VALUES ('cha-2', 'M2', 'Luc', '1');");
+
+            Assert.Equal(new[] { "cha-1", "cha-2" }, Send(new Chauffeur(), db, false).Select(el => el.Element("Cha1").Value));
+
+            Db.Sqlite3(db, "UPDATE [Chauffeurs] SET FLAG = '1' WHERE Matricule = 'M2';");
+            XElement sent = Assert.Single(Send(new Chauffeur(), db, true));
+            Assert.Equal("<Chauffeur><Cha1>cha-2</Cha1><Cha2>M2</Cha2><Cha3>Luc</Cha3></Chauffeur>", sent.ToString(SaveOptions.DisableFormatting));
+            Assert.Empty(Send(new Chauffeur(), db, true));
+        }
+
+        [Fact]
+        public void RowWithoutSyncUuidGetsOneWrittenBackAndReferencesGoAsSyncUuids()
+        {
+            string db = Db.Create(@"
+INSERT INTO [Prescripteur] (CodePrescripteur, SyncUuid, IdentifiantPrescripteur) VALUES (7, 'pre-1', '751234567');
+INSERT INTO [Assurés] ([N°SS], CodeCivilité, NomAssuré, DateNaissance, CodePrescripteur, Taux) VALUES ('185057512345678', 1, 'Martin', '1990-12-25', 7, 150);");
+
+            XElement patient = Assert.Single(Send(new Patient(), db, false));
+
+            Assert.Equal(Db.Sqlite3(db, "SELECT SyncUuid FROM [Assurés];"), patient.Element("Pat1").Value);
+            Assert.Matches("^[0-9a-f-]{36}$", patient.Element("Pat1").Value);
+            Assert.Equal("0|Martin|25/12/1990|100|pre-1", string.Join("|", new[] { "Pat3", "Pat5", "Pat10", "Pat13", "Pat21" }.Select(name => patient.Element(name).Value)));
+            Assert.Equal(patient.Element("Pat1").Value, Assert.Single(Send(new Patient(), db, false)).Element("Pat1").Value);
+        }
+
+        [Fact]
+        public void BeneficiaryGetsItsSyncUuidThroughItsOldKeysAndGoesWithItsInsuredSyncUuid()
+        {
+            string db = Db.Create(@"
+INSERT INTO [Assurés] (CodeAssuré, SyncUuid, [N°SS]) VALUES (3, 'pat-1', '185057512345678');
+INSERT INTO [Ayant Droit] (CodeAssuré, DateNaissanceAyantdroit, RangNais, NomAyantdroit, LienPar) VALUES (3, '2012-03-05', 1, 'Martin', 'Conjoint');
+INSERT INTO [Ayant Droit] (CodeAssuré, DateNaissanceAyantdroit, RangNais, NomAyantdroit) VALUES (3, '2012-03-05', 2, 'Martin');");
+
+            XElement[] sent = Send(new AyantDroit(), db, false);
+
+            Assert.Equal(2, sent.Length);
+            Assert.Equal(Db.Sqlite3(db, "SELECT SyncUuid FROM [Ayant Droit] ORDER BY RangNais;").Split('\n'), sent.Select(el => el.Element("Aya1").Value));
+            Assert.Equal("pat-1|05/03/2012|2", string.Join("|", new[] { "Aya2", "Aya3", "Aya11" }.Select(name => sent[0].Element(name).Value)));
+        }
+    }
+}
