@@ -455,8 +455,9 @@ namespace WelroTro.Controller
                                 {"CodeAyantDroit", Tra20}
                             };
                         Int32 insertedDataId = XMLAccess.InsertDataForTable(m_baseName, "ListeSerieAttente", paramSet,
-                                                                            m_accessIdColumn);
-                        set.Add("CodeSerieAttente", insertedDataId.ToString());
+                                                                            "CodeSerieAttente");
+                        // The beneficiary's series takes the place of the insured's one set by Tra17.
+                        set["CodeSerieAttente"] = insertedDataId.ToString();
                     }
                     else
                     {
@@ -471,7 +472,7 @@ namespace WelroTro.Controller
                             {
                                 {"CodeSerieAttente", Tra18}
                             }, true);
-                        set.Add("CodeSerieAttente", Tra18.ToString());
+                        set["CodeSerieAttente"] = Tra18.ToString();
                     }
                     break;
 

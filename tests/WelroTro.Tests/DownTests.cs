@@ -37,5 +37,29 @@ INSERT INTO [Complementaire] (Complementaire, SyncUuid, NumeroTeleDefaut, CompNo
 
             Assert.Equal("1|Martin-Durand", Db.Sqlite3(db, "SELECT CodeAssuré, NomAssuré FROM [Assurés];"));
         }
+    
+        [Fact]
+        public void BeneficiaryTransportGetsItsOwnSeriesDriverVehicleTariffsAndItsReturnOnTheSameRow()
+        {
+            string db = Db.Create(@"
+INSERT INTO [Assurés] (CodeAssuré, SyncUuid) VALUES (3, 'pat-1');
+INSERT INTO [Ayant Droit] (CodeAyantDroit, SyncUuid, CodeAssuré) VALUES (5, 'aya-1', 3);
+INSERT INTO [Chauffeurs] (CodeChauffeur, SyncUuid) VALUES (2, 'cha-1');
+INSERT INTO [Véhicule] (CodeVehicule, SyncUuid) VALUES (4, 'veh-1');");
+            XElement transports = XElement.Parse(@"<Synchronisation>
+                <Transport><Tra1>tra-1</Tra1><Tra2>0</Tra2><Tra5>2026-12-14 08:30:00</Tra5><Tra9>B,X,D</Tra9><Tra10>12</Tra10>
+                    <Tra15>cha-1</Tra15><Tra16>veh-1</Tra16><Tra17>pat-1</Tra17><Tra18>aya-1</Tra18></Transport>
+                <Transport><Tra1>tra-2</Tra1><Tra2>1</Tra2><Tra3>tra-1</Tra3><Tra5>2026-12-14 16:00:00</Tra5><Tra9>C</Tra9>
+                    <Tra15>cha-1</Tra15><Tra17>pat-1</Tra17><Tra18>aya-1</Tra18></Transport>
+                <Transport><Tra1>tra-3</Tra1><Tra5>2026-12-15 10:00:00</Tra5></Transport></Synchronisation>");
+
+            Assert.Null(new Transport().DoSynchro(transports, db));
+
+            // Tra17 makes the insured's series, Tra18 the beneficiary's, which the transport takes.
+            Assert.Equal("1|3|0|0\n2|3|1|5", Db.Sqlite3(db, "SELECT CodeSerieAttente, CodeAssuré, AyantDroit, CodeAyantDroit FROM [ListeSerieAttente];"));
+            Assert.Equal("tra-1|2|2026-12-14|08:30:00|0|1|0|1|12.0|2|4|Rtra-2|2026-12-14|16:00:00|1|2",
+                Db.Sqlite3(db, "SELECT SyncUuid, CodeSerieAttente, DépartDate, DépartHeure, A, B, C, D, Distance, CodeChauffeur, CodeVehicule, " +
+                    "RSyncUuid, RDépartDate, RDépartHeure, RC, RCodeChauffeur FROM [SerieAttente2];"));
+        }
     }
 }
