@@ -55,10 +55,13 @@ namespace WelroTro.Controller
                     new AyantDroit(),
                     new Chauffeur(),
                     new Vehicule(),
-                    new Transport()
+                    new Transport(),
+                    new TypeReglement(),
+                    new CompteBancaire(),
+                    new CourseLibre()
                 };
 
-            // With nine tables, 25 / 9 is 2 in integer division, so this starts at 23 and the
+            // With twelve tables, 25 / 12 is 2 in integer division, so this starts at 23 and the
             // first table reports 25. m_progress is only rewritten by manager_ProgressChanged on
             // the UI thread, so later steps advance only if that handler has already run.
             m_progress = 25 - 25 / tables.Length;
@@ -76,6 +79,10 @@ namespace WelroTro.Controller
 
             worker.ReportProgress(50, "Envoi vers SmartVitale");
             XMLSoap.setXMLSoap(worker, m_conf.Getlogin(), Crypt.Encode64(m_conf.GetMdp()), synchClassicheReturnTotal);
+
+            // From now on only the rows flagged as changed are sent.
+            Properties.Settings.Default.SynchroComplete = true;
+            Properties.Settings.Default.Save();
         }
 
         private void manager_ProgressChanged(object sender, ProgressChangedEventArgs e)

@@ -19,12 +19,12 @@ namespace WelroTro.Controller
             ServSync.Synchronisation_1_2_1_ApiPortTypeClient wsSynchro = new ServSync.Synchronisation_1_2_1_ApiPortTypeClient();
             String xmlStr = "";
             //Récupère les données du serveur
-            //Si erreur retourne null
+            //Si erreur retourne null, sauf une faute du service (login refusé...) qui remonte à l'appelant
             try
             {
                 xmlStr = wsSynchro.getWithStatut(m_ApiKey, login, passwordEncoded, "ALL", false);
             }
-            catch (Exception) { return null; }
+            catch (Exception e) when (!(e is System.ServiceModel.FaultException)) { return null; }
 
             //Si y'a pas de problème on vérifie la clé
             string endHash = xmlStr.Substring(xmlStr.Length - 40);

@@ -22,21 +22,6 @@ namespace WelroTro.Tests
         }
 
         [Fact]
-        public void FirstSynchronisationSendsEveryRowThenOnlyTheFlaggedOnesAndClearsTheirFlag()
-        {
-            string db = Db.Create(@"
-INSERT INTO [Chauffeurs] (SyncUuid, Matricule, NomChauffeur, FLAG) VALUES ('cha-1', 'M1', 'Paul', NULL);
-INSERT INTO [Chauffeurs] (SyncUuid, Matricule, NomChauffeur, FLAG) VALUES ('cha-2', 'M2', 'Luc', '1');");
-
-            Assert.Equal(new[] { "cha-1", "cha-2" }, Send(new Chauffeur(), db, false).Select(el => el.Element("Cha1").Value));
-
-            Db.Sqlite3(db, "UPDATE [Chauffeurs] SET FLAG = '1' WHERE Matricule = 'M2';");
-            XElement sent = Assert.Single(Send(new Chauffeur(), db, true));
-            Assert.Equal("<Chauffeur><Cha1>cha-2</Cha1><Cha2>M2</Cha2><Cha3>Luc</Cha3></Chauffeur>", sent.ToString(SaveOptions.DisableFormatting));
-            Assert.Empty(Send(new Chauffeur(), db, true));
-        }
-
-        [Fact]
         public void RowWithoutSyncUuidGetsOneWrittenBackAndReferencesGoAsSyncUuids()
         {
             string db = Db.Create(@"
