@@ -51,7 +51,8 @@ INSERT INTO [Véhicule] (CodeVehicule, SyncUuid) VALUES (4, 'veh-1');");
                     <Tra15>cha-1</Tra15><Tra16>veh-1</Tra16><Tra17>pat-1</Tra17><Tra18>aya-1</Tra18></Transport>
                 <Transport><Tra1>tra-2</Tra1><Tra2>1</Tra2><Tra3>tra-1</Tra3><Tra5>2026-12-14 16:00:00</Tra5><Tra9>C</Tra9>
                     <Tra15>cha-1</Tra15><Tra17>pat-1</Tra17><Tra18>aya-1</Tra18></Transport>
-                <Transport><Tra1>tra-3</Tra1><Tra5>2026-12-15 10:00:00</Tra5></Transport></Synchronisation>");
+                <Transport><Tra1>tra-3</Tra1><Tra5>2026-12-15 10:00:00</Tra5></Transport>
+                <Transport><Tra1>tra-4</Tra1><Tra2>1</Tra2><Tra3>inconnu</Tra3><Tra5>2026-12-15 17:00:00</Tra5><Tra17>pat-1</Tra17></Transport></Synchronisation>");
 
             Assert.Null(new Transport().DoSynchro(transports, db));
 
@@ -59,7 +60,9 @@ INSERT INTO [Véhicule] (CodeVehicule, SyncUuid) VALUES (4, 'veh-1');");
             Assert.Equal("1|3|0|0\n2|3|1|5", Db.Sqlite3(db, "SELECT CodeSerieAttente, CodeAssuré, AyantDroit, CodeAyantDroit FROM [ListeSerieAttente];"));
             Assert.Equal("tra-1|2|2026-12-14|08:30:00|0|1|0|1|12.0|2|4|Rtra-2|2026-12-14|16:00:00|1|2",
                 Db.Sqlite3(db, "SELECT SyncUuid, CodeSerieAttente, DépartDate, DépartHeure, A, B, C, D, Distance, CodeChauffeur, CodeVehicule, " +
-                    "RSyncUuid, RDépartDate, RDépartHeure, RC, RCodeChauffeur FROM [SerieAttente2];"));
+                    "RSyncUuid, RDépartDate, RDépartHeure, RC, RCodeChauffeur FROM [SerieAttente2] WHERE SyncUuid IS NOT NULL;"));
+            // A return without its outbound row gets a row of its own; one without patient none.
+            Assert.Equal("|Rtra-4|2026-12-15|17:00:00", Db.Sqlite3(db, "SELECT SyncUuid, RSyncUuid, RDépartDate, RDépartHeure FROM [SerieAttente2] WHERE SyncUuid IS NULL;"));
         }
     }
 }

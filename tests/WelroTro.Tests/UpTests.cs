@@ -50,5 +50,21 @@ INSERT INTO [Ayant Droit] (CodeAssuré, DateNaissanceAyantdroit, RangNais, NomAy
             Assert.Equal(Db.Sqlite3(db, "SELECT SyncUuid FROM [Ayant Droit] ORDER BY RangNais;").Split('\n'), sent.Select(el => el.Element("Aya1").Value));
             Assert.Equal("pat-1|05/03/2012|2", string.Join("|", new[] { "Aya2", "Aya3", "Aya11" }.Select(name => sent[0].Element(name).Value)));
         }
+    
+        [Fact]
+        public void RowsMissingWhatTheirTableRequiresAreNotSent()
+        {
+            string db = Db.Create(@"
+INSERT INTO [Assurés] (CodeAssuré, SyncUuid, [N°SS], NomAssuré) VALUES (1, 'pat-1', '1850575123456', 'Sans clé');
+INSERT INTO [Assurés] (CodeAssuré, SyncUuid, [N°SS], NomAssuré) VALUES (2, 'pat-2', '185057512345678', 'Martin');
+INSERT INTO [Ayant Droit] (SyncUuid, CodeAssuré, DateNaissanceAyantdroit, RangNais) VALUES ('aya-1', 2, '2012-03-05', 0);
+INSERT INTO [Ayant Droit] (SyncUuid, CodeAssuré, DateNaissanceAyantdroit, RangNais) VALUES ('aya-2', 2, '2012-03-05', 1);
+INSERT INTO [Complementaire] (SyncUuid, NumeroTeleDefaut, CompNom) VALUES ('com-1', '123', NULL);
+INSERT INTO [Complementaire] (SyncUuid, NumeroTeleDefaut, CompNom) VALUES ('com-2', '456', 'Mutuelle');");
+
+            Assert.Equal("pat-2", Assert.Single(Send(new Patient(), db, false)).Element("Pat1").Value);
+            Assert.Equal("aya-2", Assert.Single(Send(new AyantDroit(), db, false)).Element("Aya1").Value);
+            Assert.Equal("com-2", Assert.Single(Send(new Complementaire(), db, false)).Element("Com1").Value);
+        }
     }
 }
