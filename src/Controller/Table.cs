@@ -46,7 +46,7 @@ namespace WelroTro.Controller
             GenerateUUIDIfNeeded();
             m_accessXml = GetOnlyValidElements(m_accessXml);
 
-            foreach (XElement soapElement in m_soapXml.Elements(m_soapElementName).ToList())
+            foreach (XElement soapElement in m_soapXml.Elements(m_soapElementName))
             {
                 XElement accessElement = Tools.findElement(m_accessXml, GetPrimaryKeysFromElement(soapElement));
                 if (accessElement != null)
