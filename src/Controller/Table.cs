@@ -191,10 +191,10 @@ namespace WelroTro.Controller
                 if (XmlToBaseSpecialTraitment(child, element, set, where))
                     continue;
                 string soapName = child.Name.LocalName;
-                string column = GetCorrespondingName(soapName, true);
-                if (column == soapName || where.ContainsKey(XmlConvert.DecodeName(column)))
+                string column = XmlConvert.DecodeName(GetCorrespondingName(soapName, true));
+                if (column == soapName || where.ContainsKey(column))
                     continue;
-                set[XmlConvert.DecodeName(column)] = child.Value != "" ? child.Value : GetFromArray(soapName, Correspondance.DEFAULT);
+                set[column] = child.Value != "" ? child.Value : GetFromArray(soapName, Correspondance.DEFAULT);
             }
 
             bool insert = true;
