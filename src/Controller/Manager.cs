@@ -79,6 +79,9 @@ namespace WelroTro.Controller
 
             worker.ReportProgress(50, "Envoi vers SmartVitale");
             XMLSoap.setXMLSoap(worker, m_conf.Getlogin(), Crypt.Encode64(m_conf.GetMdp()), synchClassicheReturnTotal);
+            // The rows sent are no longer flagged as changed.
+            foreach (Table table in tables)
+                table.ClearSentFlags();
 
             // From now on only the rows flagged as changed are sent.
             Properties.Settings.Default.SynchroComplete = true;

@@ -62,9 +62,17 @@ namespace WelroTro.Controller
 
             if (m_syncDirection == SyncDirection.SMARTVITALE_TO_SORAYA)
                 return null;
-            foreach (XElement accessElement in m_accessXml.Elements())
-                SetValueInAccessTo("FLAG", "", accessElement);
             return m_accessXml;
+        }
+
+        /// <summary>
+        /// Clears the FLAG of the local records that DoSynchro returned, once they have been sent.
+        /// </summary>
+        public void ClearSentFlags()
+        {
+            if (m_syncDirection != SyncDirection.SMARTVITALE_TO_SORAYA)
+                foreach (XElement accessElement in m_accessXml.Elements())
+                    SetValueInAccessTo("FLAG", "", accessElement);
         }
 
         private PrioritaryChoice AskChoice(XElement accessElement, XElement soapElement)

@@ -110,7 +110,7 @@ namespace WelroTro.Controller
             {
                 xml.Save("c:\\xmodem\\xml" + DateTime.Now.ToString("ddMMyyyyhhmmssfff") + ".xml");
                 Tools.JournalisationDebug("XMLsoap", "SendSoap", "XmlEnvoyéErreur", xmlStr);
-
+                throw;
             }
         }
 

@@ -24,18 +24,38 @@ namespace WelroTro.Tests
             Manager.globalChoice = PrioritaryChoice.CHOICE_NONE;
         }
 
+        // A worker whose report that the send starts makes the service refuse the send, as when
+        // the password is changed on the service during a synchronisation.
+        private class RefusedAtSend : BackgroundWorker
+        {
+            private readonly ConfXML m_conf;
+
+            public RefusedAtSend(ConfXML conf)
+            {
+                m_conf = conf;
+            }
+
+            protected override void OnProgressChanged(ProgressChangedEventArgs e)
+            {
+                if (e.ProgressPercentage == 50)
+                    m_conf.SetMdp("faux");
+            }
+        }
+
         // What the button does, less the window: Manager's work for this database and account.
-        private static void Synchronise(string db, string password = Service.Password)
+        private static void Synchronise(string db, string password = Service.Password, bool refusedAtSend = false)
         {
             ConfXML conf = new ConfXML(db);
             conf.SetConf(Service.Login, password);
+            BackgroundWorker worker = refusedAtSend ? new RefusedAtSend(conf) : new BackgroundWorker();
+            worker.WorkerReportsProgress = true;
             Manager manager = new Manager();
             typeof(Manager).GetField("m_basePath", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, db);
             typeof(Manager).GetField("m_conf", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(manager, conf);
             try
             {
                 typeof(Manager).GetMethod("manager_DoWork", BindingFlags.NonPublic | BindingFlags.Instance)
-                    .Invoke(manager, new object[] { new BackgroundWorker { WorkerReportsProgress = true }, new DoWorkEventArgs(null) });
+                    .Invoke(manager, new object[] { worker, new DoWorkEventArgs(null) });
             }
             catch (TargetInvocationException e)
             {
@@ -113,6 +133,21 @@ INSERT INTO [SerieAttente2] (SyncUuid, CodeChauffeur) VALUES ('tra-1', 1);");
 
             Assert.Equal(inAccess + "|", Db.Sqlite3(db, "SELECT NomAssuré, ifnull(FLAG, '') FROM [Assurés];"));
             Assert.Equal(inService, Assert.Single(Stored("Patient")).Element("Pat5").Value);
+        }
+
+        [Fact]
+        public void RefusedSendIsAFailureThatLeavesTheRowsToSendAgain()
+        {
+            File.WriteAllText(m_service.StorePath, "<Synchronisation />");
+            WelroTro.Properties.Settings.Default.SynchroComplete = true;
+            string db = Db.Create("INSERT INTO [Chauffeurs] (SyncUuid, Matricule, NomChauffeur, FLAG) VALUES ('cha-1', 'M1', 'Paul', '1');");
+
+            FaultException fault = Assert.ThrowsAny<FaultException>(() => Synchronise(db, refusedAtSend: true));
+
+            Assert.Equal("INVALID_PASSWORD", fault.Code.Name);
+            Assert.Equal("1", Db.Sqlite3(db, "SELECT FLAG FROM [Chauffeurs];"));
+            Synchronise(db);
+            Assert.Equal("Paul", Assert.Single(Stored("Chauffeur")).Element("Cha3").Value);
         }
 
         [Fact]
