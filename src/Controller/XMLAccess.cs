@@ -22,7 +22,7 @@ namespace WelroTro.Controller
                 foreach (DataRow dr in dt.Rows)
                 {
                     string currTableName = dr["Table_Name"].ToString();
-                    if (currTableName.StartsWith(tableName, StringComparison.InvariantCultureIgnoreCase))
+                    if (currTableName.Equals(tableName, StringComparison.InvariantCultureIgnoreCase))
                         FillTable(ds, conn, tableName, flagNotNull);
 
                 }

@@ -73,7 +73,8 @@ namespace WelroTro.Tests
         {
             File.Copy("sample-store.xml", m_service.StorePath, true);
             WelroTro.Properties.Settings.Default.SynchroComplete = true;
-            string db = Db.Create();
+            // A copy of a table, named after it, is left alone.
+            string db = Db.Create("CREATE TABLE [Assurés_sauvegarde] ([CodeAssuré] INTEGER, [NomAssuré] TEXT);");
 
             Synchronise(db);
 
