@@ -220,9 +220,9 @@ namespace WelroTro.Controller
                     if (Tools.isDateEtrangere(element.Value)) // Si c'est une date "US-Style", cela signifie que la date est étrangère
                     {
                         // A foreign date only keeps its year in the date column, for example
-                        // "1975…" becomes "1975-01-01". The full value goes to
+                        // "01/13/1975" or "1975-13-01" becomes "1975-01-01". The full value goes to
                         // DteNaisAyantDroitEtranger.
-                        set.Add("DateNaissanceAyantdroit", element.Value.Substring(0, 4) + "-01-01");
+                        set.Add("DateNaissanceAyantdroit", element.Value.Substring(element.Value.IndexOf('/') == 2 ? 6 : 0, 4) + "-01-01");
 
                         set.Add("DteNaisAyantDroitEtranger", Tools.formatDateEtranger(element.Value));
                     }

@@ -184,10 +184,10 @@ namespace WelroTro.Controller
                         return true;
                     } else  if (Tools.isDateEtrangere(element.Value))
                     {
-                        // For a foreign-style date only the first two characters are kept, each
-                        // followed by -01-01, while the full value goes to DateNaissEtr and
-                        // Etranger is set to 1.
-                        set.Add("DateNaissance", element.Value.Substring(0, 2) + "-01-01");
+                        // For a foreign-style date only the four-digit year is kept (after day and
+                        // month in dd/MM/yyyy, first in yyyy-MM-dd), followed by -01-01, while the
+                        // full value goes to DateNaissEtr and Etranger is set to 1.
+                        set.Add("DateNaissance", element.Value.Substring(element.Value.IndexOf('/') == 2 ? 6 : 0, 4) + "-01-01");
                         set.Add("DateNaissEtr", Tools.formatDateEtranger(element.Value));
                         set.Add("Etranger", "1");
                     }

@@ -20,7 +20,7 @@ namespace WelroTro.Controller
         {
             if (date.Length == 6) // from mobile 080541
             {
-                if (int.Parse(date.Substring(0, 2)) < 16) // from mobile 080541
+                if (int.Parse(date.Substring(0, 2)) <= DateTime.Now.Year % 100) // from mobile 080541
                     return date.Substring(4, 2) + "/" + date.Substring(2, 2) + "/20" + date.Substring(0, 2);
                 else
                     return date.Substring(4, 2) + "/" + date.Substring(2, 2) + "/19" + date.Substring(0, 2);
