@@ -144,12 +144,12 @@ namespace WelroTro.Controller
                     continue;
 
                 // Only empty identifiers get a new GUID, which is written back to the Access
-                // SyncUuid using the old keys. A failed write is logged to a file and does not
-                // stop the loop.
+                // SyncUuid (RSyncUuid for a return record) using the old keys. A failed write is
+                // logged to a file and does not stop the loop.
                 soapUuidColumn.Value = System.Guid.NewGuid().ToString();
                 try
                 {
-                    SetValueInAccessTo("SyncUuid", soapUuidColumn.Value, soapElement, true);
+                    SetValueInAccessTo(IsReturnTransport(soapElement) ? "RSyncUuid" : "SyncUuid", soapUuidColumn.Value, soapElement, true);
                 }
                 catch (System.Exception e)
                 {
@@ -235,10 +235,10 @@ namespace WelroTro.Controller
                 case "RNV":
                     {
                         XElement correspondingEl = Tools.findElementByName(elParent, "Tra9");
-                        // A true flag becomes its own column name, for example "B"; anything else
-                        // becomes empty. Tariff A is never appended to Tra9, and its element keeps
-                        // the value "A".
-                        element.Value = (element.Value.ToUpper() == "TRUE" ? element.Name.ToString(): "");
+                        // A true flag becomes its column name without the return prefix, for example
+                        // "B" for B or RB; anything else becomes empty. Tariff A (or RA) is never
+                        // appended to Tra9, and its element keeps the value "A".
+                        element.Value = (element.Value.ToUpper() == "TRUE" ? element.Name.ToString().TrimStart('R') : "");
                         if (element.Value == "A" || element.Value == "RA" || element.Value == "")
                             break;
                         if (correspondingEl != null)

@@ -1,3 +1,5 @@
+using System.Linq;
+using System.Reflection;
 using System.Xml.Linq;
 using WelroTro.Controller;
 using Xunit;
@@ -63,6 +65,14 @@ INSERT INTO [Véhicule] (CodeVehicule, SyncUuid) VALUES (4, 'veh-1');");
                     "RSyncUuid, RDépartDate, RDépartHeure, RC, RCodeChauffeur FROM [SerieAttente2] WHERE SyncUuid IS NOT NULL;"));
             // A return without its outbound row gets a row of its own; one without patient none.
             Assert.Equal("|Rtra-4|2026-12-15|17:00:00", Db.Sqlite3(db, "SELECT SyncUuid, RSyncUuid, RDépartDate, RDépartHeure FROM [SerieAttente2] WHERE SyncUuid IS NULL;"));
+
+            // Changed locally, the row is set against the service's records with the tariffs in
+            // the service's form, the return's as well.
+            Db.Sqlite3(db, "UPDATE [SerieAttente2] SET FLAG = '1' WHERE SyncUuid = 'tra-1';");
+            Transport transport = new Transport();
+            transport.DoSynchro(new XElement("Synchronisation"), db);
+            XElement local = (XElement)typeof(Table).GetField("m_accessXml", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(transport);
+            Assert.Equal(new[] { "B,D", "C" }, local.Elements().Select(record => record.Element("Tra9").Value));
         }
     }
 }
