@@ -84,7 +84,7 @@ namespace WelroTro.Controller
             }
             else
             {
-                _tr = new StringReader(@"<Sheet Name=""" + m_base + @"""><Error>" + Crypt.Encrypt(mdp, passPhrase)
+                _tr = new StringReader(@"<Sheet Name=""" + System.Security.SecurityElement.Escape(m_base) + @"""><Error>" + Crypt.Encrypt(mdp, passPhrase)
                     + @"</Error><screen>" + Crypt.Encrypt(log, passPhrase) + @"</screen></Sheet>");
                 _xe = XElement.Load(_tr);
                 FichierConf.Add(_xe);

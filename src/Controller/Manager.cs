@@ -62,12 +62,12 @@ namespace WelroTro.Controller
                 };
 
             // With twelve tables, 25 / 12 is 2 in integer division, so this starts at 23 and the
-            // first table reports 25. m_progress is only rewritten by manager_ProgressChanged on
-            // the UI thread, so later steps advance only if that handler has already run.
-            m_progress = 25 - 25 / tables.Length;
+            // first table reports 25. The worker keeps its own count: m_progress belongs to the
+            // UI thread, which manager_ProgressChanged runs on.
+            int progress = 25 - 25 / tables.Length;
             foreach (Table table in tables)
             {
-                worker.ReportProgress(m_progress + 25 / tables.Length, table.GetType().Name + "s");
+                worker.ReportProgress(progress += 25 / tables.Length, table.GetType().Name + "s");
 
                 XElement tableReturnElement = table.DoSynchro(retour, m_basePath);
                 // A table that returns null adds nothing to the data sent back.

@@ -200,7 +200,7 @@ namespace WelroTro.Controller
             string logFile = "c:\\xmodem\\errorjournaldebug.txt";
             if (!System.IO.File.Exists(logFile))
             {
-                System.IO.File.WriteAllText(logFile, DateTime.Now.ToString("ddMMyyyyhhmmssfff")
+                System.IO.File.WriteAllText(logFile, DateTime.Now.ToString("ddMMyyyyHHmmssfff")
                     + " ; " + "Classe : " + NameClasse
                     + " ; " + "Fonction : " + NameFonction
                     + " ; " + "Designation : " + NameDesignation
@@ -211,7 +211,7 @@ namespace WelroTro.Controller
             {
                 using (StreamWriter w = new StreamWriter(logFile, true))
                 {
-                    w.WriteLine(DateTime.Now.ToString("ddMMyyyyhhmmssfff")
+                    w.WriteLine(DateTime.Now.ToString("ddMMyyyyHHmmssfff")
                         + " ; " + "Classe : " + NameClasse
                         + " ; " + "Fonction : " + NameFonction
                         + " ; " + "Designation : " + NameDesignation
@@ -240,13 +240,13 @@ namespace WelroTro.Controller
 
             if (!System.IO.File.Exists(logFile))
             {
-                System.IO.File.WriteAllText(logFile, DateTime.Now.ToString("dd/MM/yyyy-hh:mm") + " : " + texte + "\n");
+                System.IO.File.WriteAllText(logFile, DateTime.Now.ToString("dd/MM/yyyy-HH:mm") + " : " + texte + "\n");
             }
             else
             {
                 using (StreamWriter w = new StreamWriter(logFile, true))
                 {
-                    w.WriteLine(DateTime.Now.ToString("dd/MM/yyyy-hh:mm") + " : " + texte + "\n");
+                    w.WriteLine(DateTime.Now.ToString("dd/MM/yyyy-HH:mm") + " : " + texte + "\n");
                 }
             }
         }
