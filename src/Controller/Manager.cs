@@ -40,9 +40,9 @@ namespace WelroTro.Controller
             worker.ReportProgress(5, "Récupération depuis SmartVitale");
             XMLSoap.SendInitFlag(m_conf.Getlogin(), Crypt.Encode64(m_conf.GetMdp()));
             XElement retour = XMLSoap.getXMLSoap(m_conf.Getlogin(), Crypt.Encode64(m_conf.GetMdp()));
-            // A null return ends the work without an error, so the completion handler takes the
-            // success path: it shows the success message and exits the application.
-            if (retour == null) return;
+            // A null return (service unreachable, wrong SHA-1) is an error for the completion
+            // handler, which then shows it and gives the button back.
+            if (retour == null) throw new Exception("Les données du service n'ont pas pu être récupérées.");
 
             XElement synchClassicheReturnTotal = new XElement("Synchronisation");
 

@@ -43,7 +43,7 @@ namespace WelroTro.Tests
         }
 
         // What the button does, less the window: Manager's work for this database and account.
-        private static void Synchronise(string db, string password = Service.Password, bool refusedAtSend = false)
+        internal static void Synchronise(string db, string password = Service.Password, bool refusedAtSend = false)
         {
             ConfXML conf = new ConfXML(db);
             conf.SetConf(Service.Login, password);
@@ -157,6 +157,21 @@ INSERT INTO [SerieAttente2] (SyncUuid, CodeChauffeur) VALUES ('tra-1', 1);");
             FaultException fault = Assert.ThrowsAny<FaultException>(() => Synchronise(Db.Create(), "faux"));
 
             Assert.Equal("INVALID_PASSWORD", fault.Code.Name);
+        }
+    }
+
+    /// <summary>
+    /// The synchronisation with no service to answer: out of the "service" collection, it runs
+    /// while the stand-in is not started.
+    /// </summary>
+    public class NoServiceTests
+    {
+        [Fact]
+        public void UnreachableServiceIsAFailure()
+        {
+            System.Exception error = Assert.ThrowsAny<System.Exception>(() => ManagerTests.Synchronise(Db.Create()));
+
+            Assert.Equal("Les données du service n'ont pas pu être récupérées.", error.Message);
         }
     }
 }
