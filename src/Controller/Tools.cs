@@ -119,9 +119,9 @@ namespace WelroTro.Controller
                 }
             }
 
-            if (month > 12)
+            if (month > 12 || month == 0)
                 return true;
-            if (day > GetMaxDayInMonth(month, year))
+            if (day > GetMaxDayInMonth(month, year) || day == 0)
                 return true;
             return false;
         }

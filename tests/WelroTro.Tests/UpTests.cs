@@ -56,7 +56,7 @@ INSERT INTO [Ayant Droit] (CodeAssuré, DateNaissanceAyantdroit, RangNais, NomAy
         {
             string db = Db.Create(@"
 INSERT INTO [Assurés] (CodeAssuré, [N°SS], NomAssuré, DateNaissance, Etranger, DateNaissEtr) VALUES (3, '120059912345622', 'Petit', '2020-01-01', 1, '201302');
-INSERT INTO [Ayant Droit] (CodeAssuré, DateNaissanceAyantdroit, DteNaisAyantDroitEtranger, RangNais) VALUES (3, '2020-01-01', '201302', 1);");
+INSERT INTO [Ayant Droit] (CodeAssuré, DateNaissanceAyantdroit, DteNaisAyantDroitEtranger, RangNais) VALUES (3, '2020-01-01', '200000', 1);");
             XElement patient = Assert.Single(Send(new Patient(), db, false));
             XElement beneficiary = Assert.Single(Send(new AyantDroit(), db, false));
 
@@ -65,7 +65,7 @@ INSERT INTO [Ayant Droit] (CodeAssuré, DateNaissanceAyantdroit, DteNaisAyantDro
             new Patient().DoSynchro(new XElement("Synchronisation", patient), db);
             new AyantDroit().DoSynchro(new XElement("Synchronisation", beneficiary), db);
 
-            Assert.Equal("2020-01-01|201302|" + beneficiary.Element("Aya1").Value + "|2020-01-01|201302",
+            Assert.Equal("2020-01-01|201302|" + beneficiary.Element("Aya1").Value + "|2020-01-01|200000",
                 Db.Sqlite3(db, "SELECT a.DateNaissance, a.DateNaissEtr, d.SyncUuid, d.DateNaissanceAyantdroit, d.DteNaisAyantDroitEtranger FROM [Assurés] a JOIN [Ayant Droit] d ON d.CodeAssuré = a.CodeAssuré;"));
         }
 
