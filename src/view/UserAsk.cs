@@ -22,9 +22,6 @@ namespace WelroTro.view
         private TextBox dataDalroVio;
         private TextBox dataSoraya;
 
-        private bool g;
-        private bool h;
-
         protected override void Dispose(bool disposing)
         {
             if (disposing && (components != null))
@@ -161,12 +158,12 @@ namespace WelroTro.view
         /// <summary>
         /// This is set from choiceGlobal, which asks to reuse this choice for every later conflict.
         /// </summary>
-        public bool _choiceGlobal { get => g; set => g = value; }
+        public bool _choiceGlobal { get; set; }
         /// <summary>
         /// This is set from choiceCurrent, which asks to reuse this choice for the current record
         /// type only.
         /// </summary>
-        public bool _choiceCurrent { get => h; set => h = value; }
+        public bool _choiceCurrent { get; set; }
 
         public UserAsk()
         {
@@ -202,9 +199,9 @@ namespace WelroTro.view
                     // The two sides write dates in different formats: DalroVio uses dd/MM/yyyy and
                     // Soraya uses yyyy-MM-dd. For example, "05/03/2001" equals "2001-03-05", so
                     // that field is not listed.
-                    DateTime sv = DateTime.ParseExact(el.Value, "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
-                    DateTime so = DateTime.ParseExact(el2.Value, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
-                    if (!sv.Equals(so))
+                    DateTime dalroVioDate = DateTime.ParseExact(el.Value, "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
+                    DateTime sorayaDate = DateTime.ParseExact(el2.Value, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
+                    if (!dalroVioDate.Equals(sorayaDate))
                     {
                         AddElementToCompare(el2, el); continue;
                     }
