@@ -362,16 +362,16 @@ namespace WelroTro.Controller
                     break;
 
                 case "Tra9":
-                    string[] entreprisesIds = element.Value.Split(',');
-                    foreach (string temp in entreprisesIds)
+                    string[] tarifs = element.Value.Split(',');
+                    foreach (string tarif in tarifs)
                     {
                         // Only names of TarifType members are accepted. Unknown or empty entries
                         // from the split are skipped.
-                        if (!Enum.GetNames(typeof(TarifType)).Contains<String>(temp))
+                        if (!Enum.GetNames(typeof(TarifType)).Contains<String>(tarif))
                         {
                             continue;
                         }
-                        set.Add(prefix + temp, "True");
+                        set.Add(prefix + tarif, "True");
                     }
                     break;
 
@@ -388,38 +388,38 @@ namespace WelroTro.Controller
                     break;
 
                 case "Tra17":
-                    string CodeSerieAttente = Tools.getElementValue(elParent, "Tra1");
+                    string syncUuid = Tools.getElementValue(elParent, "Tra1");
                     string syncUuidName = prefix + "SyncUuid";
 
                     //Check if already exists
-                    string Tra17 = XMLAccess.searchDataForColumn(m_baseName, "Assurés", "CodeAssuré", "SyncUuid", element.Value, false);
-                    string acessCodeSerieAttente = XMLAccess.searchDataForColumn(m_baseName, m_tableName, "CodeSerieAttente", syncUuidName, CodeSerieAttente, false);
-                    string Tra18 = XMLAccess.searchDataForColumn(m_baseName, "ListeSerieAttente", "CodeSerieAttente", "CodeAssuré", Tra17, true);
+                    string codeAssure = XMLAccess.searchDataForColumn(m_baseName, "Assurés", "CodeAssuré", "SyncUuid", element.Value, false);
+                    string transportCodeSerieAttente = XMLAccess.searchDataForColumn(m_baseName, m_tableName, "CodeSerieAttente", syncUuidName, syncUuid, false);
+                    string listeCodeSerieAttente = XMLAccess.searchDataForColumn(m_baseName, "ListeSerieAttente", "CodeSerieAttente", "CodeAssuré", codeAssure, true);
                     // An unknown insured person makes the whole element unhandled. The lookups
                     // above run first but have no effect in that case.
-                    if (Tra17 == "")
+                    if (codeAssure == "")
                         return false;
-                    if (acessCodeSerieAttente != "" || Tra18 != "")
+                    if (transportCodeSerieAttente != "" || listeCodeSerieAttente != "")
                     {
                         // An existing series for this SyncUuid takes priority over one found by
                         // insured code. That series is then re-pointed to the insured person.
-                        string codeAssure = acessCodeSerieAttente != "" ? acessCodeSerieAttente : Tra18;
+                        string codeSerieAttente = transportCodeSerieAttente != "" ? transportCodeSerieAttente : listeCodeSerieAttente;
                         XMLAccess.UpdateDataForTable(m_baseName, "ListeSerieAttente",
                             new Dictionary<string, string>
                             {
-                                {"CodeAssuré",  Tra17}
+                                {"CodeAssuré",  codeAssure}
                             }, new Dictionary<string, string>
                             {
-                                {"CodeSerieAttente", codeAssure}
+                                {"CodeSerieAttente", codeSerieAttente}
                             }, true);
-                        set.Add("CodeSerieAttente", codeAssure);
+                        set.Add("CodeSerieAttente", codeSerieAttente);
                     }
                     else
                     {
                         // A new series defaults to zero totals and no beneficiary.
                         Dictionary<string, string> paramSet = new Dictionary<string, string>
                             {
-                                {"CodeAssuré", Tra17},
+                                {"CodeAssuré", codeAssure},
                                 {"TotalFacture", "0"},
                                 {"Remise", "0"},
                                 {"AyantDroit", "False"},
@@ -432,27 +432,27 @@ namespace WelroTro.Controller
 
                 case "Tra18":
                     //Check if already exists
-                    string Tra20 = XMLAccess.searchDataForColumn(m_baseName, "Ayant Droit", "CodeAyantDroit", "SyncUuid", element.Value, false);
-                    Tra17 = XMLAccess.searchDataForColumn(m_baseName, "Ayant Droit", "CodeAssuré", "SyncUuid", element.Value, false);
-                    Tra18 = XMLAccess.searchDataForColumn(m_baseName, "ListeSerieAttente", "CodeSerieAttente", "CodeAyantDroit", Tra20, true);
+                    string codeAyantDroit = XMLAccess.searchDataForColumn(m_baseName, "Ayant Droit", "CodeAyantDroit", "SyncUuid", element.Value, false);
+                    codeAssure = XMLAccess.searchDataForColumn(m_baseName, "Ayant Droit", "CodeAssuré", "SyncUuid", element.Value, false);
+                    listeCodeSerieAttente = XMLAccess.searchDataForColumn(m_baseName, "ListeSerieAttente", "CodeSerieAttente", "CodeAyantDroit", codeAyantDroit, true);
 
                     // A beneficiary is handled only if both the beneficiary and its insured person
                     // are known locally.
-                    if (Tra20 == "")
+                    if (codeAyantDroit == "")
                         return false;
 
-					if(Tra17 == "")
+					if(codeAssure == "")
 						return false;
 
-                    if (Tra18 == "")
+                    if (listeCodeSerieAttente == "")
                     {
                         Dictionary<string, string> paramSet = new Dictionary<string, string>
                             {
-                                {"CodeAssuré", Tra17},
+                                {"CodeAssuré", codeAssure},
                                 {"TotalFacture", "0"},
                                 {"Remise", "0"},
                                 {"AyantDroit", "True"},
-                                {"CodeAyantDroit", Tra20}
+                                {"CodeAyantDroit", codeAyantDroit}
                             };
                         Int32 insertedDataId = XMLAccess.InsertDataForTable(m_baseName, "ListeSerieAttente", paramSet,
                                                                             "CodeSerieAttente");
@@ -467,12 +467,12 @@ namespace WelroTro.Controller
                             new Dictionary<string, string>
                             {
                                 {"AyantDroit", "True"},
-                                {"CodeAyantDroit", Tra20}
+                                {"CodeAyantDroit", codeAyantDroit}
                             }, new Dictionary<string, string>
                             {
-                                {"CodeSerieAttente", Tra18}
+                                {"CodeSerieAttente", listeCodeSerieAttente}
                             }, true);
-                        set["CodeSerieAttente"] = Tra18.ToString();
+                        set["CodeSerieAttente"] = listeCodeSerieAttente;
                     }
                     break;
 
