@@ -44,7 +44,7 @@ namespace WelroTro.Controller
 
         public static string getElementValue(XElement element, string name)
         {
-            return (element.Element((XName)name) != null) ? element.Element((XName)name).Value : "";
+            return (element.Element(name) != null) ? element.Element(name).Value : "";
         }
 
         public static XElement findElementByName(XElement list, string name)
@@ -59,36 +59,36 @@ namespace WelroTro.Controller
         /// Récupère le xelement dont les champs donnés en paramètres correspondent à la valeur données:
         /// </summary>
         /// <param name="list">Liste à parcourir</param>
-        /// <param name="primayKeys">Dictionnaire de <NomChamp,Valeur></param>
-        public static XElement findElement(XElement list, Dictionary<string, string> primayKeys)
+        /// <param name="primaryKeys">Dictionnaire de <NomChamp,Valeur></param>
+        public static XElement findElement(XElement list, Dictionary<string, string> primaryKeys)
         {
-            if (!(primayKeys.Count() > 0))
+            if (!(primaryKeys.Count() > 0))
                 return null;
-            bool notFound;
+            bool found;
 
             foreach (XElement e in list.Elements())
             {
-                notFound = true;
+                found = true;
 
-                if (primayKeys.ContainsKey("Name") && e.Name != primayKeys["Name"])
+                if (primaryKeys.ContainsKey("Name") && e.Name != primaryKeys["Name"])
                     continue;
 
-                foreach (string key in primayKeys.Keys)
+                foreach (string key in primaryKeys.Keys)
                 {
                     if (key == "Name") continue;
-                    XElement checkValue = e.Element((XName)key);
+                    XElement checkValue = e.Element(key);
                     if (checkValue == null)
                     {
-                        notFound = false;
+                        found = false;
                         break;
                     }
-                    if (checkValue.Value != primayKeys[key])
+                    if (checkValue.Value != primaryKeys[key])
                     {
-                        notFound = false;
+                        found = false;
                         break;
                     }
                 }
-                if (!notFound) continue;
+                if (!found) continue;
                 return e;
             }
             return null;

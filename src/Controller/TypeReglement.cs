@@ -28,7 +28,7 @@ namespace WelroTro.Controller
             XElement xmlTmp;
             foreach (XElement e in m_soapXml.Elements())
             {
-                if (e.Name != (XName)m_soapElementName) continue;
+                if (e.Name != m_soapElementName) continue;
                 xmlTmp = new XElement(e);
                 e.RemoveAll();
                 foreach (XElement e2 in xmlTmp.Elements())
