@@ -8,7 +8,7 @@ namespace WelroTro.Controller
     class ConfXML
     {
         private const String CheminConf = @"c:\xmodem\Sync.xml";
-        private String log;
+        private String m_login;
         private String mdp;
         private String m_base;
         private bool BaseAlreadyInConf = false;
@@ -18,7 +18,7 @@ namespace WelroTro.Controller
         public ConfXML(String Base)
         {
             TextReader _tr;
-            log = "";
+            m_login = "";
             mdp = "";
             m_base = Base;
             if (!File.Exists(CheminConf))
@@ -35,7 +35,7 @@ namespace WelroTro.Controller
                                select el;
                 foreach (XElement tmp in toChange)
                 {
-                    log = Crypt.Decrypt(tmp.Element("screen").Value, passPhrase);
+                    m_login = Crypt.Decrypt(tmp.Element("screen").Value, passPhrase);
                     mdp = Crypt.Decrypt(tmp.Element("Error").Value, passPhrase);
                     BaseAlreadyInConf = true;
                 }
@@ -46,7 +46,7 @@ namespace WelroTro.Controller
 
         public String Getlogin()
         {
-            return log;
+            return m_login;
         }
 
         public String GetMdp()
@@ -54,9 +54,9 @@ namespace WelroTro.Controller
             return mdp;
         }
 
-        public void Setlogin(String loggin)
+        public void Setlogin(String login)
         {
-            log = loggin;
+            m_login = login;
         }
 
         public void SetMdp(String Mpass)
@@ -66,7 +66,7 @@ namespace WelroTro.Controller
 
         public bool SetConf(string login, String Motdepasse)
         {
-            log = login;
+            m_login = login;
             mdp = Motdepasse;
             TextReader _tr;
             XElement _xe;
@@ -78,14 +78,14 @@ namespace WelroTro.Controller
 
                 foreach (XElement el in toChange)
                 {
-                    el.Element("screen").Value = Crypt.Encrypt(log, passPhrase);
+                    el.Element("screen").Value = Crypt.Encrypt(m_login, passPhrase);
                     el.Element("Error").Value = Crypt.Encrypt(mdp, passPhrase);
                 }
             }
             else
             {
                 _tr = new StringReader(@"<Sheet Name=""" + System.Security.SecurityElement.Escape(m_base) + @"""><Error>" + Crypt.Encrypt(mdp, passPhrase)
-                    + @"</Error><screen>" + Crypt.Encrypt(log, passPhrase) + @"</screen></Sheet>");
+                    + @"</Error><screen>" + Crypt.Encrypt(m_login, passPhrase) + @"</screen></Sheet>");
                 _xe = XElement.Load(_tr);
                 FichierConf.Add(_xe);
             }
