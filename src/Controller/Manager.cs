@@ -44,7 +44,7 @@ namespace WelroTro.Controller
             // handler, which then shows it and gives the button back.
             if (retour == null) throw new Exception("Les données du service n'ont pas pu être récupérées.");
 
-            XElement synchClassicheReturnTotal = new XElement("Synchronisation");
+            XElement dataToSend = new XElement("Synchronisation");
 
             Table[] tables = new Table[]{
                     new Prescripteur(),
@@ -74,11 +74,11 @@ namespace WelroTro.Controller
                 if (tableReturnElement == null)
                     continue;
                 Tools.JournalisationDebug("Manager", "manager_DoWork", "tableReturnElement", tableReturnElement.ToString());
-                synchClassicheReturnTotal = Tools.mergeXML(synchClassicheReturnTotal, tableReturnElement);
+                dataToSend = Tools.mergeXML(dataToSend, tableReturnElement);
             }
 
             worker.ReportProgress(50, "Envoi vers SmartVitale");
-            XMLSoap.setXMLSoap(worker, m_conf.Getlogin(), Crypt.Encode64(m_conf.GetMdp()), synchClassicheReturnTotal);
+            XMLSoap.setXMLSoap(worker, m_conf.Getlogin(), Crypt.Encode64(m_conf.GetMdp()), dataToSend);
             // The rows sent are no longer flagged as changed.
             foreach (Table table in tables)
                 table.ClearSentFlags();
@@ -111,7 +111,7 @@ namespace WelroTro.Controller
                     // For any fault, the service's message replaces the generic text, unless the
                     // code is INVALID_XSD.
                     error = e.Error.Message;
-                    switch (((FaultException)e.Error).Code.Name)
+                    switch (fault.Code.Name)
                     {
                         case "INVALID_USER":
                         case "INVALID_PASSWORD":
@@ -149,7 +149,7 @@ namespace WelroTro.Controller
                 // completion handler.
                 File.WriteAllText("c:\\xmodem\\welrotro_last_return.txt", log != "" ? log: content);
             }
-            catch (Exception error)
+            catch (Exception)
             {
 
             }

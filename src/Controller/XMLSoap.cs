@@ -44,7 +44,7 @@ namespace WelroTro.Controller
             {
                 File.WriteAllText("c:\\xmodem\\last_xml_get" + DateTime.Now.ToString("ddMMyyyyhhmmssfff") + ".xml", secureResult);
             }
-            catch (System.Exception e3)
+            catch (System.Exception)
             {
             }
 
@@ -92,21 +92,20 @@ namespace WelroTro.Controller
         {
             string xmlStr = xml.ToString();
             xmlStr += Crypt.sha1(xmlStr);
-            String wsResult = "";
             ServSync.Synchronisation_1_2_1_ApiPortTypeClient wsSynchro = new ServSync.Synchronisation_1_2_1_ApiPortTypeClient();
             try
             {
-                wsResult = wsSynchro.setWithStatut(m_ApiKey, login, passwordEncoded, "ALL", xmlStr, false);
+                wsSynchro.setWithStatut(m_ApiKey, login, passwordEncoded, "ALL", xmlStr, false);
                 try
                 {
                     Tools.JournalisationDebug("XMLsoap", "SendSoap", "xmlStr", xmlStr);
                     File.WriteAllText("c:\\xmodem\\last_xml_set" + DateTime.Now.ToString("ddMMyyyyhhmmssfff") + ".xml",xmlStr);
                 }
-                catch (System.Exception e3)
+                catch (System.Exception)
                 {
                 }
             }
-            catch (System.Exception e)
+            catch (System.Exception)
             {
                 xml.Save("c:\\xmodem\\xml" + DateTime.Now.ToString("ddMMyyyyhhmmssfff") + ".xml");
                 Tools.JournalisationDebug("XMLsoap", "SendSoap", "XmlEnvoyéErreur", xmlStr);
@@ -117,20 +116,19 @@ namespace WelroTro.Controller
 
         public static void SendInitFlag(string login, string passwordEncoded)
         {
-            String wsResult = "";
             ServSync.Synchronisation_1_2_1_ApiPortTypeClient wsSynchro = new ServSync.Synchronisation_1_2_1_ApiPortTypeClient();
             try
             {
-                wsResult = wsSynchro.setInitFlagAction(m_ApiKey, login, passwordEncoded);
+                wsSynchro.setInitFlagAction(m_ApiKey, login, passwordEncoded);
                 try
                 {
                     Tools.JournalisationDebug("XMLSoap", "SendInitFlag","SendInitFlag", "SendInitFlag");
                 }
-                catch (System.Exception e3)
+                catch (System.Exception)
                 {
                 }
             }
-            catch (System.Exception e)
+            catch (System.Exception)
             {
 
             }
