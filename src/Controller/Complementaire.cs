@@ -12,7 +12,7 @@ namespace WelroTro.Controller
             this.m_soapElementName = "Complementaire";
 
             this.m_correspondance = new string[,] { 
-                //"SoapName"        "AccessName"    "Xmodem"         "isXmodem"    "Fonction"
+                //"AccessName"      "SoapName"      "Label"          "Format"      "Default"
                 { "SyncUuid",      "Com1",            "",               "PK",          ""                 },
                 { "NumeroTeleDefaut","Com2",    "Code_Complémentaire",      "OLD_PK",       ""            },
                 { "CompNom",           "Com3",           "Nom_de_la_Complémentaire",            "",         ""            },
@@ -119,7 +119,7 @@ namespace WelroTro.Controller
 
             foreach (XElement acces in elRoot.Elements())
             {
-                XElement codeSTel = Tools.findElementByName(acces, "Com2");
+                XElement codeComplementaire = Tools.findElementByName(acces, "Com2");
                 XElement nomComplementaire = Tools.findElementByName(acces, "Com3");
                 //on vérifie que le nom de la complémentaire n'est pas vide, c'est obligatoire.
 
@@ -129,13 +129,12 @@ namespace WelroTro.Controller
                     continue;
                 }
 
-                if (codeSTel == null)
+                if (codeComplementaire == null)
                 {
-                    XElement nomST = Tools.findElementByName(acces, "Com3");
-                    if (codeSTel == null)
+                    if (codeComplementaire == null)
                         Tools.JournalErreurSync("Complementaire", "GetOnlyValidElementsPrimKey", acces.ToString(), "le code");
                     else
-                        Tools.JournalErreurSync("Complementaire", "GetOnlyValidElementsPrimKey", nomST.Value.ToString(), "le code");
+                        Tools.JournalErreurSync("Complementaire", "GetOnlyValidElementsPrimKey", nomComplementaire.Value, "le code");
 
                     continue;
                 }

@@ -12,7 +12,7 @@ namespace WelroTro.Controller
             this.m_soapElementName = "CompteBancaire";
 
             this.m_correspondance = new string[,] { 
-                //"SoapName"        "AccessName"    "Xmodem"         "isXmodem"    "Fonction"
+                //"AccessName"      "SoapName"      "Label"          "Format"      "Default"
                 { "SyncUuid"  ,      "Com1"         ,"",                   "PK"        ,""          },
                 { "Libellé",         "Com2"         ,"Libelle",            ""          ,""          },
                 { "Compte_x0020_Comptable","Com3"   ,"CompteComptable"    ,""          ,""          },

@@ -299,7 +299,7 @@ namespace WelroTro.Controller
                     if (elementName == null)
                         Tools.JournalErreurSync("Patient", "GetOnlyValidElementsPrimKey", el.ToString(), "le n°SS");
                     else
-                        Tools.JournalErreurSync("Patient", "GetOnlyValidElementsPrimKey", elementName.Value.ToString(), "le n°SS");
+                        Tools.JournalErreurSync("Patient", "GetOnlyValidElementsPrimKey", elementName.Value, "le n°SS");
                 }
                 else
                 {

@@ -32,7 +32,7 @@ namespace WelroTro.Controller
             m_accessElementAller = new XElement("Synchronisation");
             m_accessElementRetour = new XElement("Synchronisation");
 
-            // AccessName, SoapName, Soapformat, PrimaryKeyFormat
+            // AccessName, SoapName, Label, Format, Default
             m_correspondance = new string[,]
             {
                 {"SyncUuid","Tra1","","PK", ""},
