@@ -244,11 +244,11 @@ namespace WelroTro.Controller
                     }
                     return true;
                 case "Pat21":
-                    String codePrecrip = "";
+                    String codePrescripteur = "";
                     if (element.Value != "")
-                        codePrecrip = XMLAccess.searchDataForColumn(m_baseName, "Prescripteur", "CodePrescripteur", "SyncUuid", element.Value, false);
-                    if (codePrecrip != "")
-                        element.Value = codePrecrip;
+                        codePrescripteur = XMLAccess.searchDataForColumn(m_baseName, "Prescripteur", "CodePrescripteur", "SyncUuid", element.Value, false);
+                    if (codePrescripteur != "")
+                        element.Value = codePrescripteur;
                     else
                         element.Value = "";
                     if (element.Value != "")

@@ -59,7 +59,6 @@ namespace WelroTro.Controller
 
         public static string searchDataForColumn(string baseName, string tableName, string columnName, string columnIdName, string id, bool isInt = true)
         {
-            DataSet ds = new DataSet();
             using (OleDbConnection conn = new OleDbConnection("Provider=Microsoft.JET.OLEDB.4.0;data source=" + baseName))
             {
                 conn.Open();
@@ -82,9 +81,8 @@ namespace WelroTro.Controller
             string whereStr = "";
             List<object> values = new List<object>();
 
-            foreach (string key in set.Keys)
+            foreach (string currKey in set.Keys)
             {
-                string currKey = key;
                 if (setStr != "")
                     setStr += ", ";
 
@@ -99,9 +97,8 @@ namespace WelroTro.Controller
                 }
             }
 
-            foreach (string key in where.Keys)
+            foreach (string currKey in where.Keys)
             {
-                string currKey = key;
                 if (whereStr != "")
                     whereStr += " and ";
 
@@ -210,7 +207,6 @@ namespace WelroTro.Controller
         public static int InsertDataForTable(string baseName, string tableName, string Into, string select, string accessIdColumn)
         {
             int accessId = 0;
-            DataSet ds = new DataSet();
             using (OleDbConnection conn = new OleDbConnection("Provider=Microsoft.JET.OLEDB.4.0;data source=" + baseName))
             {
                 conn.Open();
