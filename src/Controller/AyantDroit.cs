@@ -73,7 +73,7 @@ namespace WelroTro.Controller
                     // "Enfant" in the 1-based lienpar_correspondance list. The same default
                     // applies on the import side.
                     int val = 6;
-                    for(int i=0; i < 8; ++i)
+                    for(int i=0; i < lienpar_correspondance.Length; ++i)
                     {
                         // Sends the 1-based index of the matching label, for example "Conjoint"
                         // becomes 2.
